@@ -1,6 +1,7 @@
 namespace AppsView.EvtelioOnlineSvc {
     using System.Runtime.Serialization;
     using System;
+    using LoginAccount.EvtelioOnlineSvc;
     
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]

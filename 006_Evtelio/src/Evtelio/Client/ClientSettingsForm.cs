@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using EvtelioSDK;
 using LoginAccount;
 
 namespace Evtelio.Client {

@@ -188,4 +188,75 @@ namespace LoginAccount.EvtelioOnlineSvc {
             }
         }
     }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="AccountType", Namespace="http://schemas.datacontract.org/2004/07/EvtelioOnline")]
+    public enum AccountType : int {
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Free = 0,
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="AccountUsageInfo", Namespace="http://schemas.datacontract.org/2004/07/EvtelioOnline")]
+    public enum AccountUsageInfo : int {
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        None = 0,
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="MembershipCreateStatus", Namespace="http://schemas.datacontract.org/2004/07/System.Web.Security")]
+    public enum MembershipCreateStatus : int {
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Success = 0,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        DuplicateUserName = 6,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        ProviderError = 11,
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="LoginAccount.EvtelioOnlineSvc.IEvtelioOnlineSvc, Evtelio")]
+    public interface IEvtelioOnlineSvc {
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IEvtelioOnlineSvc/AccountValidate", ReplyAction="http://tempuri.org/IEvtelioOnlineSvc/AccountValidateResponse")]
+        LoginAccount.EvtelioOnlineSvc.AccountInfo AccountValidate(string userName, string password);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IEvtelioOnlineSvc/AccountCreate", ReplyAction="http://tempuri.org/IEvtelioOnlineSvc/AccountCreateResponse")]
+        LoginAccount.EvtelioOnlineSvc.MembershipCreateStatus AccountCreate(string userName, string password, int subscribeToNews, LoginAccount.EvtelioOnlineSvc.AccountUsageInfo accountUsageInfo);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IEvtelioOnlineSvc/AccountSendActivationMail", ReplyAction="http://tempuri.org/IEvtelioOnlineSvc/AccountSendActivationMailResponse")]
+        void AccountSendActivationMail(string userName, int subscribeToNews, LoginAccount.EvtelioOnlineSvc.AccountUsageInfo accountUsageInfo);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IEvtelioOnlineSvc/LibraryAppSignedUrl", ReplyAction="http://tempuri.org/IEvtelioOnlineSvc/LibraryAppSignedUrlResponse")]
+        string LibraryAppSignedUrl(string userName, string password, string productId, System.Nullable<System.Guid> clientId, string machineName, string machineUserName, string cloudPkgId);
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class EvtelioOnlineSvcClient : System.ServiceModel.ClientBase<LoginAccount.EvtelioOnlineSvc.IEvtelioOnlineSvc>, LoginAccount.EvtelioOnlineSvc.IEvtelioOnlineSvc {
+        
+        public EvtelioOnlineSvcClient() {
+        }
+        
+        public LoginAccount.EvtelioOnlineSvc.AccountInfo AccountValidate(string userName, string password) {
+            return base.Channel.AccountValidate(userName, password);
+        }
+        
+        public LoginAccount.EvtelioOnlineSvc.MembershipCreateStatus AccountCreate(string userName, string password, int subscribeToNews, LoginAccount.EvtelioOnlineSvc.AccountUsageInfo accountUsageInfo) {
+            return base.Channel.AccountCreate(userName, password, subscribeToNews, accountUsageInfo);
+        }
+        
+        public void AccountSendActivationMail(string userName, int subscribeToNews, LoginAccount.EvtelioOnlineSvc.AccountUsageInfo accountUsageInfo) {
+            base.Channel.AccountSendActivationMail(userName, subscribeToNews, accountUsageInfo);
+        }
+        
+        public string LibraryAppSignedUrl(string userName, string password, string productId, System.Nullable<System.Guid> clientId, string machineName, string machineUserName, string cloudPkgId) {
+            return base.Channel.LibraryAppSignedUrl(userName, password, productId, clientId, machineName, machineUserName, cloudPkgId);
+        }
+    }
 }
