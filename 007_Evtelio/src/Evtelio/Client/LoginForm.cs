@@ -2,7 +2,7 @@ namespace Evtelio.Client {
 using System;
 using System.Windows.Forms;
 
-partial class LoginForm : Form {
+public partial class LoginForm : Form {
 	public LoginForm() {
 		InitializeComponent();
 	}
