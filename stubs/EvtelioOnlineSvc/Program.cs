@@ -101,6 +101,11 @@ namespace EvtelioOnlineSvc
                 throw Fault("PackageNotFound", "No such package.");
             return new Uri(file).AbsoluteUri;
         }
+
+        public void LibraryAppVote(string userName, string password, string cloudPkgId, bool works)
+        {
+            Record("vote " + cloudPkgId + " " + (works ? "works" : "problem") + " " + userName);
+        }
     }
 
     // Mono's ServiceHost turns every exception into an internal fault; this hands the client the

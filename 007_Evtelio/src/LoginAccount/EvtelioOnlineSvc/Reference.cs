@@ -234,6 +234,9 @@ namespace LoginAccount.EvtelioOnlineSvc {
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IEvtelioOnlineSvc/LibraryAppSignedUrl", ReplyAction="http://tempuri.org/IEvtelioOnlineSvc/LibraryAppSignedUrlResponse")]
         string LibraryAppSignedUrl(string userName, string password, string productId, System.Nullable<System.Guid> clientId, string machineName, string machineUserName, string cloudPkgId);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IEvtelioOnlineSvc/LibraryAppVote", ReplyAction="http://tempuri.org/IEvtelioOnlineSvc/LibraryAppVoteResponse")]
+        void LibraryAppVote(string userName, string password, string cloudPkgId, bool works);
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -257,6 +260,10 @@ namespace LoginAccount.EvtelioOnlineSvc {
         
         public string LibraryAppSignedUrl(string userName, string password, string productId, System.Nullable<System.Guid> clientId, string machineName, string machineUserName, string cloudPkgId) {
             return base.Channel.LibraryAppSignedUrl(userName, password, productId, clientId, machineName, machineUserName, cloudPkgId);
+        }
+        
+        public void LibraryAppVote(string userName, string password, string cloudPkgId, bool works) {
+            base.Channel.LibraryAppVote(userName, password, cloudPkgId, works);
         }
     }
 }
