@@ -23,7 +23,7 @@ using Evtelio.Client.AppsView;
 using MyDownloader.Core;
 using dragonz.actb.control;
 using dragonz.actb.provider;
-using AppsView.EvtelioOnlineSvc;
+using LoginAccount.EvtelioOnlineSvc;
 using WpfClient;
 using WpfSearchBtn;
 using System.Windows.Media.Effects;
@@ -202,6 +202,8 @@ public partial class AppsList : UserControl {
 		SetValue(TopAppsDataListProperty, new ObservableCollection<AppItem>());
 
 		downloadProgressTimer = new Timer(DownloadProgressTimer_Tick, null, 0, 500);
+		AppStateSingleton.Instance.appState.RefreshByCloudPkgId += (cloudPkgId) =>
+			Dispatcher.Invoke(new Action(() => ForceRefreshByCloudPkgId(cloudPkgId, false)));
 	}
 
 	private void LoadDemoData() {
@@ -863,9 +865,8 @@ public partial class AppsList : UserControl {
 			3,
 			false/*resume*/);
 		dl.callerData = new WpfDownloaderLibData() { appItem = appItem, execWhenDone = execWhenDone, lv = this };
-		dl.Start();
-
 		dl.StateChanged += new EventHandler(download_StateChanged);
+		dl.Start();
 
 	}
 
