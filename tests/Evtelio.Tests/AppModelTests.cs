@@ -77,5 +77,14 @@ namespace Evtelio.Tests
             Assert.True(Utils.CompareVersions("1.7.9", "1.8") < 0);
             Assert.True(Utils.CompareVersions(null, "1.8") < 0);
         }
+    
+        [Fact]
+        public void GenericToLocalDirExpandsTheProgramsAndSpecialFolders()
+        {
+            Assert.Equal(Utils.MyPath() + "\\Evtelio.Downloads", ClientUtils.GenericToLocalDir("%ExeDir%\\Evtelio.Downloads"));
+            Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\VOS", ClientUtils.GenericToLocalDir("%AppData%\\VOS"));
+            Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Evtelio Apps", ClientUtils.GenericToLocalDir("%Personal%\\Evtelio Apps"));
+            Assert.Equal("%NoSuchFolder%\\x", ClientUtils.GenericToLocalDir("%NoSuchFolder%\\x"));
+        }
     }
 }

@@ -14,6 +14,9 @@ namespace Evtelio.Tests
     [Collection("service")]
     public class DialogTests
     {
+        readonly OnlineService service;
+        public DialogTests(OnlineService service) { this.service = service; }
+
         static T Control<T>(Form form, string name)
         {
             return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
@@ -80,7 +83,9 @@ namespace Evtelio.Tests
             File.Delete(file);
         }
 
-        static DialogResult SignIn(string user, string password)
+        // A failed sign-in tells the user in a message box: press its button whose text holds
+        // answer once it is up.
+        static DialogResult SignIn(string user, string password, string answer)
         {
             using (LoginForm form = new LoginForm())
             {
@@ -88,16 +93,19 @@ namespace Evtelio.Tests
                 Control<TextBox>(form, "tbUserName").Text = user;
                 Control<MaskedTextBox>(form, "tbPassword").Text = password;
                 Control<CheckBox>(form, "cbMemorize").Checked = false;
-                // A failed sign-in tells the user in a message box: close it once it is up.
-                Timer closer = new Timer { Interval = 200 };
-                closer.Tick += (s, e) => {
-                    var open = new List<Form>();
-                    foreach (Form f in Application.OpenForms) open.Add(f);
-                    foreach (Form f in open) if (f != form) f.Close();
+                Timer answerer = new Timer { Interval = 200 };
+                answerer.Tick += (s, e) => {
+                    foreach (Form box in Application.OpenForms)
+                        foreach (Control c in box.Controls)
+                            if (box != form && c is Button && c.Text.Contains(answer)) {
+                                answerer.Stop();
+                                ((Button)c).PerformClick();
+                                return;
+                            }
                 };
-                closer.Start();
+                answerer.Start();
                 Control<Button>(form, "btnOK").PerformClick();
-                closer.Stop();
+                answerer.Stop();
                 return form.DialogResult;
             }
         }
@@ -105,10 +113,17 @@ namespace Evtelio.Tests
         [Fact]
         public void LoginFormOkSignsInAndEndsWithOkOnlyWhenTheSignInSucceeds()
         {
-            Assert.Equal(DialogResult.OK, SignIn("user@example.com", "secret"));
+            Assert.Equal(DialogResult.OK, SignIn("user@example.com", "secret", "OK"));
             Assert.True(LoginSingleton.IsLoggedIn());
-            Assert.NotEqual(DialogResult.OK, SignIn("user@example.com", "wrong"));
+            Assert.NotEqual(DialogResult.OK, SignIn("user@example.com", "wrong", "OK"));
             Assert.False(LoginSingleton.IsLoggedIn());
+        }
+
+        [Fact]
+        public void LoginFormOffersToResendTheActivationMailOfAnUnactivatedAccount()
+        {
+            Assert.NotEqual(DialogResult.OK, SignIn("new@example.com", "secret", "Yes"));
+            Assert.True(service.Recorded("activation-mail new@example.com"));
         }
     }
 }

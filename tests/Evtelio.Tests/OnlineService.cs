@@ -51,11 +51,14 @@ namespace Evtelio.Tests
             process.WaitForExit();
         }
 
-        /// <summary>Whether the stand-in recorded this line (it may come a moment after the call).</summary>
+        /// <summary>
+        /// Whether the stand-in recorded this line (it may come a moment after the call); a line
+        /// found is taken out, so that each call is seen once.
+        /// </summary>
         public bool Recorded(string line)
         {
             for (int i = 0; i < 50; i++, Thread.Sleep(100))
-                lock (lines) if (lines.Contains(line)) return true;
+                lock (lines) if (lines.Remove(line)) return true;
             return false;
         }
 

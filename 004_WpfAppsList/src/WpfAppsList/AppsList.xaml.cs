@@ -722,7 +722,7 @@ public partial class AppsList : UserControl {
 	}
 
 	protected void ScrollIndicator_Clicked(object sender, EventArgs e) {
-		int NewIndex = (int)((ScrollIndicator)sender).Tag;
+		int NewIndex = (int)((Button)sender).Tag;
 		this.CurPage = NewIndex;
 		RenderViewedPortion();
 	}
