@@ -57,13 +57,21 @@ namespace Evtelio.Tests
         [Fact]
         public void StrFormatByteSize64ShowsThreeSignificantDigitsOfTheFittingUnit()
         {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-            Assert.Equal("532 bytes", Win32Function.StrFormatByteSize64(532));
-            Assert.Equal("1.50 KB", Win32Function.StrFormatByteSize64(1536));
-            Assert.Equal("150 KB", Win32Function.StrFormatByteSize64(150 * 1024 + 1000));
-            Assert.Equal("0.99 MB", Win32Function.StrFormatByteSize64(1023 * 1024));
-            Assert.Equal("12.3 MB", Win32Function.StrFormatByteSize64(12939428));
-            Assert.Equal("5.00 GB", Win32Function.StrFormatByteSize64(5L << 30));
+            try
+            {
+                Assert.Equal("532 bytes", Win32Function.StrFormatByteSize64(532));
+                Assert.Equal("1.50 KB", Win32Function.StrFormatByteSize64(1536));
+                Assert.Equal("150 KB", Win32Function.StrFormatByteSize64(150 * 1024 + 1000));
+                Assert.Equal("0.99 MB", Win32Function.StrFormatByteSize64(1023 * 1024));
+                Assert.Equal("12.3 MB", Win32Function.StrFormatByteSize64(12939428));
+                Assert.Equal("5.00 GB", Win32Function.StrFormatByteSize64(5L << 30));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
