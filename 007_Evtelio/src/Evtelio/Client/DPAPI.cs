@@ -8,11 +8,12 @@ using System.Text;
 /// text that fits a registry value.
 /// </summary>
 public static class DPAPI {
+	/// <summary>The key the data is protected with; the machine's is the one the client uses.</summary>
 	public enum KeyType { LocalMachine }
 
 	public static string Encrypt(KeyType keyType, string text, string entropy) {
 		byte[] data = ProtectedData.Protect(Encoding.UTF8.GetBytes(text), Encoding.UTF8.GetBytes(entropy),
-			keyType == KeyType.LocalMachine ? DataProtectionScope.LocalMachine : DataProtectionScope.CurrentUser);
+			DataProtectionScope.LocalMachine);
 		return Convert.ToBase64String(data);
 	}
 
