@@ -14,6 +14,10 @@ static class Program
     static int Main(string[] args)
     {
         Application.EnableVisualStyles();
+        // The dialogs call the service on their own thread; Mono's web client posts part of each
+        // call to that thread's synchronization context, so with WinForms' context installed
+        // the call sometimes waits on itself until it times out.
+        WindowsFormsSynchronizationContext.AutoInstall = false;
         if (args.Length == 2 && args[0] == "ini")
         {
             Hashtable values = VirtPackage.QuickReadIniValues(args[1]);

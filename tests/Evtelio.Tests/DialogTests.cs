@@ -15,7 +15,13 @@ namespace Evtelio.Tests
     public class DialogTests
     {
         readonly OnlineService service;
-        public DialogTests(OnlineService service) { this.service = service; }
+        public DialogTests(OnlineService service)
+        {
+            this.service = service;
+            // As in the example: Mono's web client posts to the form thread's context while that
+            // thread waits for the call, and the call then times out.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+        }
 
         static T Control<T>(Form form, string name)
         {
