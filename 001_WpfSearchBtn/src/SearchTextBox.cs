@@ -50,6 +50,8 @@ namespace WpfSearchBtn
         private void textBox_TextChanged(object sender, TextChangedEventArgs e)
         {
             Searcher.Search(textBox.Text);
+            if (TextChanged != null)
+                TextChanged(this, EventArgs.Empty);
         }
 
         private void downBtn_Click(object sender, System.Windows.RoutedEventArgs e)
