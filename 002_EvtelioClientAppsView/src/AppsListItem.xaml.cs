@@ -31,8 +31,8 @@ namespace Evtelio.Client.AppsView {
         public AppItem AppItem {
             get { return (AppItem)GetValue(AppItemProperty); }
             // Set both from code and from AppItemChanged, so a binding update also refreshes
-            // labels, actions and the icon.
-            set { SetValue(AppItemProperty, value);  ForceRefresh(); } }
+            // labels, actions and the icon; a null item leaves them as they were.
+            set { SetValue(AppItemProperty, value);  if (value != null) ForceRefresh(); } }
         public Image Image { get { return image; } }
 
         // The clickable actions
@@ -47,8 +47,8 @@ namespace Evtelio.Client.AppsView {
                 Image img = new Image();
                 SetImageAction(m_defaultAction, ref img);
                 // Uses a throwaway Image only to get the tooltip text SetImageAction would give;
-                // ToolTip is never null after it runs, since every case sets a string.
-                if (string.IsNullOrEmpty(img.ToolTip.ToString()))
+                // with no default action a click does nothing, so there is no "Click to" tooltip.
+                if (m_defaultAction == AppActionType.None)
                     ToolTip = null;
                 else
                     ToolTip = "Click to " + img.ToolTip;
@@ -528,8 +528,11 @@ namespace Evtelio.Client.AppsView {
 
             // A value rising above 0 shows the bar with Cancel; dropping from above 0 to exactly 0
             // hides it and refreshes the item.
-            if (e.NewValue > 0 && ProgressBar.Visibility != System.Windows.Visibility.Visible)
+            if (e.NewValue > 0 && ProgressBar.Visibility != System.Windows.Visibility.Visible) {
                 BeginProgressBar(false, true);
+                // BeginProgressBar reset Value to 0; the progress that showed the bar is kept.
+                ProgressBar.Value = e.NewValue;
+            }
             else if (e.OldValue > 0 && e.NewValue == 0)
                 EndProgressBar();
             
