@@ -15,8 +15,8 @@ namespace Evtelio.Client.AppsView
 			get { return (CategoryItem)GetValue(CategoryItemProperty); }
 			// The property-changed callback calls this setter again, so BindCategory can run twice
 			// per assignment; SetValue with an equal value raises no second change, which ends the
-			// loop. A null item throws in BindCategory.
-			set { SetValue(CategoryItemProperty, value); BindCategory(CategoryItem); }
+			// loop. A null item leaves the shown category as it was.
+			set { SetValue(CategoryItemProperty, value); if (CategoryItem != null) BindCategory(CategoryItem); }
 		}
 		static void CategoryItemChanged(DependencyObject source, DependencyPropertyChangedEventArgs args) {
 			var uc = source as WpfCategoryListItem;
@@ -72,7 +72,7 @@ namespace Evtelio.Client.AppsView
 			UnselectedBrush = Grid.Background;
 			// Replaces whatever the XAML gave the image, so no icon shows until ImageSource is
 			// set.
-			LargeImgUnique.Source = new BitmapImage(new Uri("", UriKind.Relative));
+			LargeImgUnique.Source = null;
 		}
 		public void BindCategory(CategoryItem categoryItem) {
 			ImageSource = categoryItem.ImageSource;
