@@ -227,9 +227,9 @@ public partial class AppsList : UserControl {
 						&& (
 							string.IsNullOrEmpty(lowSearchFilter)
 							|| (lowSearchFilter.Length == 1 && n.AppID.Length >= 1 && Char.ToLower(n.AppID.ElementAt(0)) == lowSearchFilter0)
+							|| (lowSearchFilter.Length > 1 && n.AppID.Length > 1 && n.AppID.ToLower().Contains(lowSearchFilter))
 						)
 					)
-						|| (lowSearchFilter.Length > 1 && n.AppID.Length > 1 && n.AppID.ToLower().Contains(lowSearchFilter))
 				orderby n.PopularityIndex descending
 				select n;
 	}
@@ -561,6 +561,7 @@ public partial class AppsList : UserControl {
 			registryKey.SetValue("BaseDirName", baseDirName);
 			registryKey.Close();
 		} catch {
+			return false;
 		}
 		return true;
 	}
@@ -609,14 +610,17 @@ public partial class AppsList : UserControl {
 			// Set data which will be visible after sliding animation to another screen list.
 			RenderViewedPortion(TransitionDataList, nextPage);
 
-			// Start animation
-			nStory.Completed += (s2, re2) =>
+			// Start animation; the handler removes itself, so later slides don't run it again.
+			EventHandler slided = null;
+			slided = (s2, re2) =>
 			{
+				nStory.Completed -= slided;
 				this.CurPage = nextPage;
 				this.RenderViewedPortion();
 				Storyboard story = this.TryFindResource("SlidingEnded") as Storyboard;
 				story.Begin(this);
 			};
+			nStory.Completed += slided;
 			nStory.Begin(this);
 		} else {
 			this.CurPage = nextPage;
@@ -782,10 +786,13 @@ public partial class AppsList : UserControl {
 		categoryListPanelAnimAllowed = false;
 
 		Storyboard Anim = this.TryFindResource(storyName) as Storyboard;
-		Anim.Completed += (s, re) =>
+		EventHandler animated = null;
+		animated = (s, re) =>
 		{
+			Anim.Completed -= animated;
 			this.categoryListPanelAnimAllowed = true;
 		};
+		Anim.Completed += animated;
 		Anim.Begin();
 	}
 
@@ -826,9 +833,14 @@ public partial class AppsList : UserControl {
 		EvtelioOnlineSvcClient Svc = new EvtelioOnlineSvcClient();
 		try {
 			signedUrl = Svc.LibraryAppSignedUrl(user, pwd, LoginSingleton.SvcProductId, LoginSingleton.SvcClientId, Environment.MachineName, Environment.UserName, ((AppItem)appItem).CloudPkgId);
-		} catch {
+		} catch (Exception ex) {
+			if (!inDownloadErrorMsgBox) {
+				inDownloadErrorMsgBox = true;
+				System.Windows.MessageBox.Show("Cannot download " + ((AppItem)appItem).AppID + ".\n" + ex.Message);
+				inDownloadErrorMsgBox = false;
+			}
 		} finally {
-			Svc.Close();
+			if (Svc.State == System.ServiceModel.CommunicationState.Faulted) Svc.Abort(); else Svc.Close();
 		}
 		if (string.IsNullOrEmpty(signedUrl)) {
 			return;

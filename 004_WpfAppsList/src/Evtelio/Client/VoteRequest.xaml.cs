@@ -61,10 +61,11 @@ namespace Evtelio.Client
 
 			this.WindowStartupLocation = WindowStartupLocation.Manual;
 			// Bottom-right of the primary working area, so the window sits above the taskbar;
-			// Width and Height come from the XAML (320x170).
-			Rectangle wa = Screen.PrimaryScreen.WorkingArea;
-			this.Left = wa.Width - this.Width;
-			this.Top = wa.Height - this.Height;
+			// Width and Height come from the XAML (320x170). WorkArea is in the window's own
+			// device-independent units, whatever the display scaling and taskbar side.
+			Rect wa = SystemParameters.WorkArea;
+			this.Left = wa.Right - this.Width;
+			this.Top = wa.Bottom - this.Height;
 
 		}
 
@@ -100,8 +101,14 @@ namespace Evtelio.Client
 			Close();
 		}
 
+		private bool thumbClicked;
+
 		private void ThumbClick(bool works)
 		{
+			// One vote a window: a click during the fade-out sends nothing more.
+			if (thumbClicked)
+				return;
+			thumbClicked = true;
 			// The callback runs on a worker thread, so it must not touch WPF objects directly.
 			// Argument array order: item, works flag, false, null.
 			System.Threading.Thread th = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(ThumbApp));
