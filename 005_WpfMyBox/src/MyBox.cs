@@ -17,10 +17,10 @@ namespace WpfMyBox
             get { return (bool)GetValue(SyncingProperty); } 
             set 
             {
-                // This equality check ends the loop between the setter and SyncingChanged:
-                // SetValue raises the callback, which assigns the same value back and returns
-                // here.
-                if (value == Syncing)
+                // The storyboard's state, not the property, decides: a binding or SetValue has
+                // already changed the property when SyncingChanged calls here. The check also
+                // ends the loop between the setter and SyncingChanged once the storyboard matches.
+                if (value == (syncingStory != null))
                 {
                     return;
                 }
