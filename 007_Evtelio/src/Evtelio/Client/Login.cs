@@ -37,6 +37,7 @@ public class Login {
 			RegistryKey hkSoftware = Registry.CurrentUser.CreateSubKey(@"Software\Evtelio");
 			string us = (string)hkSoftware.GetValue("OnlineUser");
 			string ps = (string)hkSoftware.GetValue("OnlinePwd");
+			hkSoftware.Close();
 			string description;
 			// These entropy strings must match the ones MemorizeLogin encrypts with, or decryption
 			// fails.
@@ -69,7 +70,7 @@ public class Login {
 				// resend of the activation mail.
 				if(ex is FaultException && (((FaultException)ex).Code.Name == "UserProfileMissing" || ((FaultException)ex).Code.Name == "AccountNotActivated")) {
 					if(MessageBox.Show("Account not yet activated. Resend activation email?", "Error", MessageBoxButtons.YesNo) == DialogResult.Yes) {
-						client.AccountSendActivationMail(userName, 0, AccountUsageInfo.None);
+						SendActivationEmail(userName, 0, AccountUsageInfo.None);
 					}
 				} else if(ex is System.ServiceModel.EndpointNotFoundException) {
 					MessageBox.Show(Evtelio.Client.Messages.FailedLoginServerUnavailable);
@@ -85,7 +86,7 @@ public class Login {
 			return false;
 		}} finally {
 		isLoginInProgress = false;
-		if(client != null) client.Close();
+		if(client != null) { if(client.State == CommunicationState.Faulted) client.Abort(); else client.Close(); }
 		}
 		this.userName = userName;
 		this.password = password;
@@ -109,7 +110,7 @@ public class Login {
 		} catch {
 			;
 		} finally {
-			if(client != null) client.Close();
+			if(client != null) { if(client.State == CommunicationState.Faulted) client.Abort(); else client.Close(); }
 		}
 		return res;
 	}
@@ -127,6 +128,8 @@ public class Login {
 			return true;
 		} catch {
 			;
+		} finally {
+			if(hkSoftware != null) hkSoftware.Close();
 		}
 		return false;
 	}
@@ -148,7 +151,7 @@ public class Login {
 				}
 			}
 		} finally {
-			if(client != null) client.Close();
+			if(client != null) { if(client.State == CommunicationState.Faulted) client.Abort(); else client.Close(); }
 		}
 		return true;
 	}
@@ -164,7 +167,7 @@ public class Login {
 		} catch {
 			;
 		} finally {
-			if(client != null) client.Close();
+			if(client != null) { if(client.State == CommunicationState.Faulted) client.Abort(); else client.Close(); }
 		}
 		return false;
 	}
@@ -184,6 +187,8 @@ public class Login {
 			hkSoftware.DeleteValue("OnlinePwd", false);
 		} catch {
 			;
+		} finally {
+			if(hkSoftware != null) hkSoftware.Close();
 		}
 		if(LoginStatusChanged != null) LoginStatusChanged(this, new EventArgs());
 	}

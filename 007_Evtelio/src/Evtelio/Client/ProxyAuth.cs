@@ -20,6 +20,7 @@ public class ProxyAuth {
 				RegistryKey hkSoftware = Registry.CurrentUser.CreateSubKey(@"Software\Evtelio");
 				string us = (string)hkSoftware.GetValue("ProxyUser");
 				string ps = (string)hkSoftware.GetValue("ProxyPwd");
+				hkSoftware.Close();
 				// Same entropy strings as the account credentials, under separate registry values.
 				string u = DPAPI.Decrypt(us, "<user-entropy>", out description);
 				string p = DPAPI.Decrypt(ps, "<password-entropy>", out description);
@@ -38,6 +39,7 @@ public class ProxyAuth {
 				RegistryKey hkSoftware = Registry.CurrentUser.CreateSubKey(@"Software\Evtelio");
 				hkSoftware.SetValue("ProxyUser", DPAPI.Encrypt(DPAPI.KeyType.LocalMachine, sl.tbUserName.Text, "<user-entropy>"));
 				hkSoftware.SetValue("ProxyPwd", DPAPI.Encrypt(DPAPI.KeyType.LocalMachine, sl.tbPassword.Text, "<password-entropy>"));
+				hkSoftware.Close();
 			} catch {
 				;
 			}
@@ -67,7 +69,7 @@ public class ProxyAuth {
 			return false;
 		}
 		finally {
-			client.Close();
+			if(client.State == System.ServiceModel.CommunicationState.Faulted) client.Abort(); else client.Close();
 		}
 	}
 }
