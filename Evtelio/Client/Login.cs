@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using Evtelio.Client;
 using LoginAccount.EvtelioOnlineSvc;
 
 /// <summary>
@@ -55,7 +54,7 @@ public class Login {
 	public bool TryLogin(string userName, string password, bool memorize, bool displayError) {
 		isLoginInProgress = true;
 		EvtelioOnlineSvcClient client = null;
-		try {try {
+		try {
 			client = new EvtelioOnlineSvcClient();
 			accountInfo = client.AccountValidate(userName, password);
 			// With no licence string returned, a licence file left from an earlier login is
@@ -73,9 +72,9 @@ public class Login {
 						SendActivationEmail(userName, 0, AccountUsageInfo.None);
 					}
 				} else if(ex is System.ServiceModel.EndpointNotFoundException) {
-					MessageBox.Show(Evtelio.Client.Messages.FailedLoginServerUnavailable);
+					MessageBox.Show(Messages.FailedLoginServerUnavailable);
 				} else {
-					MessageBox.Show(Evtelio.Client.Messages.FailedLogin + "\n" + ex.Message);
+					MessageBox.Show(Messages.FailedLogin + "\n" + ex.Message);
 				}
 			}
 			// Cleared here as well as in finally so LoginStatusChanged handlers already see no
@@ -84,7 +83,7 @@ public class Login {
 			isLoggedIn = false;
 			if(LoginStatusChanged != null) LoginStatusChanged(this, new EventArgs());
 			return false;
-		}} finally {
+		} finally {
 		isLoginInProgress = false;
 		if(client != null) { if(client.State == CommunicationState.Faulted) client.Abort(); else client.Close(); }
 		}

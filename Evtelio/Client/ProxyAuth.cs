@@ -53,12 +53,9 @@ public class ProxyAuth {
 	static bool CredentialsRequired() {
 		EvtelioOnlineSvcClient client = new EvtelioOnlineSvcClient();
 		try {
-			string t = client.Endpoint.Address.Uri.ToString();
-			bool ok = ! System.Net.WebRequest.DefaultWebProxy.IsBypassed(client.Endpoint.Address.Uri);
-			if(!ok) return false;
-			AccountInfo ai;
+			if(System.Net.WebRequest.DefaultWebProxy.IsBypassed(client.Endpoint.Address.Uri)) return false;
 			try {
-				ai = client.AccountValidate("username@username.example", "password");
+				client.AccountValidate("username@username.example", "password");
 			} catch (Exception e) {
 				if(e.InnerException is System.Net.WebException) {
 					System.Net.WebException w = (System.Net.WebException)e.InnerException;
