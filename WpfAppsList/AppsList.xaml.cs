@@ -446,7 +446,7 @@ public partial class AppsList : UserControl {
 	public delegate void DelegateFadeOutRemove(AppsListItem item);
 
 	public object FindItemControl(ItemsControl itemsControl, string controlName, object item) {
-		// retrieve the item's ContentPrsenter    
+		// retrieve the item's ContentPresenter    
 		ContentPresenter contentPresenter = itemsControl
 			.ItemContainerGenerator.ContainerFromItem(item)
 				as ContentPresenter;
@@ -726,8 +726,7 @@ public partial class AppsList : UserControl {
 	}
 
 	protected void ScrollIndicator_Clicked(object sender, EventArgs e) {
-		int NewIndex = (int)((Button)sender).Tag;
-		this.CurPage = NewIndex;
+		this.CurPage = (int)((Button)sender).Tag;
 		RenderViewedPortion();
 	}
 
@@ -810,14 +809,14 @@ public partial class AppsList : UserControl {
 			downloadsSnapshot = DownloadManager.Instance.Downloads.ToList();
 		}
 
-		var selDownload = from n in downloadsSnapshot where n.CloudPkgId == ((AppItem)appItem).CloudPkgId select n;
+		var selDownload = from n in downloadsSnapshot where n.CloudPkgId == appItem.CloudPkgId select n;
 		if (selDownload.Count() != 0) {
 			return;
 		}
 
 		// Enforce download limit
 		if (downloadLimit > 0 && downloadsSnapshot.Count > downloadLimit) {
-			var sameCloudPkgId = from n in pendingDownloads where n.appItem.CloudPkgId == ((AppItem)appItem).CloudPkgId select n;
+			var sameCloudPkgId = from n in pendingDownloads where n.appItem.CloudPkgId == appItem.CloudPkgId select n;
 			if (sameCloudPkgId.Count() != 0) {
 				return;
 			}
@@ -832,11 +831,11 @@ public partial class AppsList : UserControl {
 		LoginSingleton.GetUserNamePassword(out user, out pwd);
 		EvtelioOnlineSvcClient Svc = new EvtelioOnlineSvcClient();
 		try {
-			signedUrl = Svc.LibraryAppSignedUrl(user, pwd, LoginSingleton.SvcProductId, LoginSingleton.SvcClientId, Environment.MachineName, Environment.UserName, ((AppItem)appItem).CloudPkgId);
+			signedUrl = Svc.LibraryAppSignedUrl(user, pwd, LoginSingleton.SvcProductId, LoginSingleton.SvcClientId, Environment.MachineName, Environment.UserName, appItem.CloudPkgId);
 		} catch (Exception ex) {
 			if (!inDownloadErrorMsgBox) {
 				inDownloadErrorMsgBox = true;
-				System.Windows.MessageBox.Show("Cannot download " + ((AppItem)appItem).AppID + ".\n" + ex.Message);
+				System.Windows.MessageBox.Show("Cannot download " + appItem.AppID + ".\n" + ex.Message);
 				inDownloadErrorMsgBox = false;
 			}
 		} finally {
@@ -861,18 +860,18 @@ public partial class AppsList : UserControl {
 			return;
 		}
 
-		if (!IsPlainFileName(((AppItem)appItem).AppID)) {
+		if (!IsPlainFileName(appItem.AppID)) {
 			return;
 		}
-		string saveTo = System.IO.Path.Combine(downloadDir, ((AppItem)appItem).AppID + ".evtelio.download");
+		string saveTo = System.IO.Path.Combine(downloadDir, appItem.AppID + ".evtelio.download");
 		Evtelio.Utils.KillFile(saveTo);
 
 		Downloader dl = DownloadManager.Instance.Add(
 			resLoc,  // source
 			null,  // alternative sources
 			saveTo,  // targetFile
-			((AppItem)appItem).AppID,
-			((AppItem)appItem).CloudPkgId,
+			appItem.AppID,
+			appItem.CloudPkgId,
 			null,  // referrer
 			3,
 			false/*resume*/);
@@ -898,7 +897,7 @@ public partial class AppsList : UserControl {
 				downloadDir = ClientUtils.GenericToLocalDir(
 					login.accountInfo.ClientSettings.DefaultDownloadDir);
 			else
-				downloadDir = ClientUtils.GenericToLocalDir("%Personal%\\Evtelio Apps"); ;
+				downloadDir = ClientUtils.GenericToLocalDir("%Personal%\\Evtelio Apps");
 		}
 		return downloadDir;
 	}
@@ -948,7 +947,7 @@ public partial class AppsList : UserControl {
 						VoteRequestIfNeeded(downloaderLibData.appItem);
 					}));
 			} else {
-				WpfAppsList.AppsList.RegisterLocalApp(downloadedFilename);
+				RegisterLocalApp(downloadedFilename);
 			}
 
 			DownloadManager.Instance.RemoveDownload(dl);
@@ -989,7 +988,7 @@ public partial class AppsList : UserControl {
 							foreach (AppItem appItem in DataList) {
 								if (appItem.AppID.Equals(download.AppID)) {
 									if (string.IsNullOrEmpty(download.CloudPkgId) || appItem.CloudPkgId == download.CloudPkgId) {
-										appItem.DownloadProgress = (double)download.Progress;
+										appItem.DownloadProgress = download.Progress;
 									}
 								}
 							}

@@ -15,7 +15,7 @@ namespace WpfAppsList
         public static DependencyProperty MaxValueProperty
              = DependencyProperty.Register(
                  "MaxValue", typeof(Int32), typeof(ScrollIndicator),
-                 new PropertyMetadata((int) 0, MaxValueChanged)
+                 new PropertyMetadata(0, MaxValueChanged)
              );
 
         public int MaxValue
@@ -31,7 +31,7 @@ namespace WpfAppsList
         public static DependencyProperty ValueProperty
              = DependencyProperty.Register(
                  "Value", typeof(Int32), typeof(ScrollIndicator),
-                 new PropertyMetadata((int)0, ValueChanged)
+                 new PropertyMetadata(0, ValueChanged)
              );
 
         public int Value

@@ -9,7 +9,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 
 using Evtelio;
-using Util = Evtelio.Utils;
 
 namespace Evtelio.Client.AppsView {
     public partial class AppsListItem { 
@@ -181,24 +180,24 @@ namespace Evtelio.Client.AppsView {
 
         // Property Changers
         private static void AppItemChanged(DependencyObject source, DependencyPropertyChangedEventArgs args) {
-            AppsListItem appItem = source as AppsListItem;
+            AppsListItem listItem = source as AppsListItem;
             // Routes dependency-property changes through the CLR setter so ForceRefresh runs for
             // bound values too; the setter sets the same value again, which WPF treats as no
             // change, so this does not recurse.
-            appItem.AppItem = (AppItem)args.NewValue;
+            listItem.AppItem = (AppItem)args.NewValue;
         }
 
         private static void AppActionChanged(DependencyObject source, DependencyPropertyChangedEventArgs args) {
-            AppsListItem appItem = source as AppsListItem;
+            AppsListItem listItem = source as AppsListItem;
             // Assigning here replaces every handler added with += on the event, so a bound
             // AppAction and code subscriptions do not coexist.
-            appItem.AppAction = (EventHandler)args.NewValue;
+            listItem.AppAction = (EventHandler)args.NewValue;
         }
 
         private static void AppStateCheckChanged(DependencyObject source, DependencyPropertyChangedEventArgs args) {
-            AppsListItem appItem = source as AppsListItem;
+            AppsListItem listItem = source as AppsListItem;
             // Same replacement rule as AppActionChanged.
-            appItem.AppStateCheck = (EventHandler)args.NewValue;
+            listItem.AppStateCheck = (EventHandler)args.NewValue;
         }
 
         // progress bar
@@ -426,11 +425,9 @@ namespace Evtelio.Client.AppsView {
         private void btnImg_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e_) {
             AppActionEventArgs e = new AppActionEventArgs();
             if (AppAction != null) {
-                Image img = (Image)sender;
                 // Both button images share this handler; anything other than btn1Img is treated as
                 // button 2.
-                AppActionType action = (sender == btn1Img) ? Btn1Action : Btn2Action;
-                e.Action = action;
+                e.Action = (sender == btn1Img) ? Btn1Action : Btn2Action;
                 AppAction(this, e);
             }
             // Marks the event handled so the click does not bubble up to

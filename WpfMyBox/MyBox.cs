@@ -80,9 +80,9 @@ namespace WpfMyBox
         public void AnimateFileRemove(ImageSource imgSource)
         {
             fileImg.Source = imgSource;
-            Storyboard fileInsertStory = this.TryFindResource("OnFileRemove") as Storyboard;
+            Storyboard fileRemoveStory = this.TryFindResource("OnFileRemove") as Storyboard;
 
-            fileInsertStory.Begin(this, false);
+            fileRemoveStory.Begin(this, false);
         }
 
     }
