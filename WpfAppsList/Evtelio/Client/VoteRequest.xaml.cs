@@ -6,8 +6,6 @@ using Evtelio.Client.AppsView;
 using Evtelio;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Animation;
-using System.Drawing;
-using System.Windows.Forms;
 using Microsoft.Win32;
 
 namespace Evtelio.Client
@@ -95,7 +93,7 @@ namespace Evtelio.Client
 						rkey.Close();
 					}
 				}
-				catch { };
+				catch { }
 			}
 
 			Close();
